@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Trail : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+
+    void Update()
+    {
+    }
+}
