@@ -93,6 +93,7 @@ public class Transform
     public Vector3 position;
     public Quaternion rotation = Quaternion.identity;
 
+    // No object has a parent here
     public Vector3 localPosition
     {
         get => position;
@@ -239,7 +240,7 @@ public static class Scene
     // Calls a script's message method when it has one
     private static void Send(MonoBehaviour script, string message, params object[] arguments)
     {
-        script.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(script, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+        script.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(script, BindingFlags.DoNotWrapExceptions, null, arguments, null);
     }
 }
 

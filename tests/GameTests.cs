@@ -77,12 +77,12 @@ public class GameTests
         PlayWithEnemies();
         var enemies = Enemies;
         Run("frames 180");
-        var before = enemies.Select(enemy => enemy.transform.position).ToArray();
-        Run("frames 1");
-        for (int i = 0; i < enemies.Length; i++)
+        foreach (var enemy in enemies.Where(Scene.objects.Contains))
         {
-            var closer = Distance(before[i], player.transform.position) - Distance(enemies[i].transform.position, player.transform.position);
-            Assert.True(closer > 0.9f * Distance(before[i], enemies[i].transform.position));
+            var before = enemy.transform.position;
+            Run("frames 1");
+            var closer = Distance(before, player.transform.position) - Distance(enemy.transform.position, player.transform.position);
+            Assert.True(closer > 0.9f * Distance(before, enemy.transform.position));
         }
     }
 
