@@ -83,19 +83,19 @@ public class GameController : MonoBehaviour
                 int _enemyHeight = Random.Range(0 - _off, Screen.height + _off);
 
                 // Spawn side
-                int _spawnHeight = -_off;
+                int _spawnSide = -_off;
                 switch (Random.Range(0, 2))
                 {
                     case 0:
-                        _spawnHeight = -_off;
+                        _spawnSide = -_off;
                         break;
                     case 1:
-                        _spawnHeight = Screen.width + _off;
+                        _spawnSide = Screen.width + _off;
                         break;
                 }
 
                 // Position Enemy
-                Vector2 _position = Camera.main.ScreenToWorldPoint(new Vector2(_spawnHeight, _enemyHeight)); // Position
+                Vector2 _position = Camera.main.ScreenToWorldPoint(new Vector2(_spawnSide, _enemyHeight)); // Position
                 SpawnEnemy(_position);
             }
         }
