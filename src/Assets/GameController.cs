@@ -246,8 +246,8 @@ public class GameController : MonoBehaviour
     public void PlayGame()
     {
         // Setting Animations
-        bool _bool = anim.GetBool("StartGame");
-        anim.SetBool("StartGame", !_bool);
+        bool _startGame = anim.GetBool("StartGame");
+        anim.SetBool("StartGame", !_startGame);
         isDead = false;
         anim.SetBool("IsDead", isDead);
 
@@ -265,8 +265,8 @@ public class GameController : MonoBehaviour
     // Animation - Toggle AboutPanel
     public void ToggleAbout()
     {
-        bool _bool = anim.GetBool("OpenAbout");
-        anim.SetBool("OpenAbout", !_bool);
+        bool _openAbout = anim.GetBool("OpenAbout");
+        anim.SetBool("OpenAbout", !_openAbout);
     }
 
     // Quits the app
