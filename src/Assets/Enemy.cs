@@ -74,7 +74,6 @@ public class Enemy : MonoBehaviour
             if (IsInsideScreen())
             {
                 // Increases score & creates explosion.
-                GameController gc = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
                 gc.AddScore(deathValue);
                 GameObject _clone = Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 
