@@ -80,7 +80,7 @@ public class GameController : MonoBehaviour
                 int _off = 500;
 
                 // Spawn height
-                int _enemyHeight = Random.Range(0 - _off, Screen.height + _off);
+                int _enemyHeight = Random.Range(-_off, Screen.height + _off);
 
                 // Spawn side
                 int _spawnSide = -_off;
